@@ -1,0 +1,9 @@
+namespace OnlinePlots.Plots.DataSets
+{
+    public enum InterpolationType
+    {
+        Step,
+        Linear,
+        Spline,
+    }
+}

@@ -1,0 +1,11 @@
+namespace OnlinePlots.Plots.Elements
+{
+    public enum HorizontalLabelStripPosition
+    {
+        LowerBorder,
+        UpperBorder,
+        AxisGridLine,
+        LowestGridLine,
+        HighestGridLine,
+    }
+}

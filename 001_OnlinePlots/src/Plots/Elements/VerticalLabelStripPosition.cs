@@ -1,0 +1,11 @@
+namespace OnlinePlots.Plots.Elements
+{
+    public enum VerticalLabelStripPosition
+    {
+        LeftBorder,
+        RightBorder,
+        AxisGridLine,
+        RightmostGridLine,
+        LeftmostGridLine,
+    }
+}
