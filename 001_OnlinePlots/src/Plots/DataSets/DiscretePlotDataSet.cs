@@ -135,7 +135,7 @@ namespace OnlinePlots.Plots.DataSets
                 // Интерполируем
                 return this.functionValues[pos - 1] + (argument - this.argumentValues[pos - 1]) * (this.functionValues[pos] - this.functionValues[pos - 1]) / (this.argumentValues[pos] - this.argumentValues[pos - 1]);
             }
-            else if (this.interpolationType == InterpolationType.None)
+            else if (this.interpolationType == InterpolationType.Step)
             {
                 // Если меньше данных аргумента или больше, возвращаем константы
                 if (pos == 0)
