@@ -19,6 +19,12 @@ namespace OnlinePlots.Plots.Elements {
                 new PropertyMetadata(100)
             );
 
+        public new int ZOrder
+        {
+            get { return (int)GetValue(ZOrderProperty); }
+            set { SetValue(ZOrderProperty, value); }
+        }
+
         public Brush BasicLineBrush
         {
             get { return (Brush)GetValue(BasicLineBrushProperty); }

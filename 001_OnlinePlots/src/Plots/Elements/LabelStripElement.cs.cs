@@ -30,6 +30,12 @@ namespace OnlinePlots.Plots.Elements
                                         typeof(LabelStripElement),
                                         new PropertyMetadata(300));
 
+        public new int ZOrder
+        {
+            get { return (int)GetValue(ZOrderProperty); }
+            set { SetValue(ZOrderProperty, value); }
+        }
+
         public static readonly DependencyProperty OpacityProperty =
     DependencyProperty.Register("Opacity",
         typeof(double),

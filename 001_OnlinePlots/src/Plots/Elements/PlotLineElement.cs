@@ -63,6 +63,12 @@ namespace OnlinePlots.Plots.Elements {
                 new PropertyMetadata(500)
             );
 
+        public new int ZOrder
+        {
+            get { return (int)GetValue(ZOrderProperty); }
+            set { SetValue(ZOrderProperty, value); }
+        }
+
         public double Thickness
         {
             get { return (double)GetValue(ThicknessProperty); }
