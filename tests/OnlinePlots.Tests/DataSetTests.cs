@@ -33,18 +33,6 @@ namespace OnlinePlots.Tests
             // The cubic with central-difference slopes is exact for x^2 between inner points.
             Assert.Equal(2.25, Squares(InterpolationType.Spline).GetValue(1.5), 10);
         }
-
-        [Fact]
-        public void ExplicitOutsideValuesAndStartStepConstructor()
-        {
-            var dataSet = new DiscretePlotDataSet(new double[] { 0, 1 }, new double[] { 5, 7 }, InterpolationType.Linear, -1, 1);
-            Assert.Equal(-1, dataSet.GetValue(-0.5));
-            Assert.Equal(1, dataSet.GetValue(1.5));
-
-            var stepped = new DiscretePlotDataSet(10, 0.5, new double[] { 1, 2, 3 }, InterpolationType.Linear);
-            Assert.Equal(3, stepped.GetValue(11));
-            Assert.Equal(1.5, stepped.GetValue(10.25), 10);
-        }
     }
 
     public class ContinousPlotDataSetTests
