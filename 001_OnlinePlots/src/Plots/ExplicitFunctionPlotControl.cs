@@ -433,7 +433,7 @@ namespace OnlinePlots.Plots {
 					VerticalGrid.AddAxisLine(
 						FromLogicalToPhysical(0, logicalFrameYMin),
 						FromLogicalToPhysical(0, logicalFrameYMax),
-						VerticalScale.GetScaledValue(0)
+						HorizontalScale.GetScaledValue(0)
 					);
 
 					// Aux lines to the right of the axis
