@@ -33,6 +33,17 @@ namespace OnlinePlots.Tests
             // The cubic with central-difference slopes is exact for x^2 between inner points.
             Assert.Equal(2.25, Squares(InterpolationType.Spline).GetValue(1.5), 10);
         }
+
+        [Fact]
+        public void PointsGivenOutOfOrderKeepTheirValues()
+        {
+            var dataSet = new DiscretePlotDataSet(new double[] { 3, 1, 0, 2 }, new double[] { 1, 2, 0, 3 }, InterpolationType.Linear);
+            Assert.Equal(3, dataSet.GetValue(2));
+            Assert.Equal(1, dataSet.GetValue(0.5), 10);
+            // The values outside the range come from the smallest and the largest argument.
+            Assert.Equal(0, dataSet.GetValue(-1));
+            Assert.Equal(1, dataSet.GetValue(7));
+        }
     }
 
     public class ContinousPlotDataSetTests

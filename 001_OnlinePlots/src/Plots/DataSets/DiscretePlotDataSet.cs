@@ -61,9 +61,11 @@ namespace OnlinePlots.Plots.DataSets
             double lowerArgumentFunctionValue,
             double higherArgumentFunctionValue)
         {
-            this.functionValues = new List<double>(functionValues);
-            this.argumentValues = new List<double>(argumentValues);
-            this.argumentValues.Sort();
+            double[] arguments = new List<double>(argumentValues).ToArray();
+            double[] values = new List<double>(functionValues).ToArray();
+            Array.Sort(arguments, values);
+            this.argumentValues = new List<double>(arguments);
+            this.functionValues = new List<double>(values);
 
             this.interpolationType = interpolationType;
             this.lowerArgumentFunctionValue = lowerArgumentFunctionValue;
