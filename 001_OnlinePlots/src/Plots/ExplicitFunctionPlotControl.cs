@@ -637,7 +637,7 @@ namespace OnlinePlots.Plots {
 
 				int upperBoundGridBulge = 1;
 				foreach (TextBlock label in YLabels) {
-					upperBoundGridBulge = Math.Max((int)label.Height, upperBoundGridBulge);
+					upperBoundGridBulge = Math.Max((int)label.ActualHeight, upperBoundGridBulge);
 				}
 				int gridStepLength = (int)Math.Abs(VerticalGridLines[0].Y1 - VerticalGridLines[1].Y1);
 				int physicalStep = Math.Max(1, (int)Math.Ceiling((double)(upperBoundGridBulge + 5) / (double)gridStepLength));
@@ -675,7 +675,7 @@ namespace OnlinePlots.Plots {
 
 				int upperBoundGridBulge = 1;
 				foreach (TextBlock label in XLabels) {
-					upperBoundGridBulge = Math.Max((int)label.Width, upperBoundGridBulge);
+					upperBoundGridBulge = Math.Max((int)label.ActualWidth, upperBoundGridBulge);
 				}
 				int gridStepLength = (int)Math.Abs(HorizontalGridLines[0].X1 - HorizontalGridLines[1].X1);
 				int physicalStep = Math.Max(1, (int)Math.Ceiling((double)(upperBoundGridBulge + 5) / (double)gridStepLength));
