@@ -44,6 +44,22 @@ namespace OnlinePlots.Tests
             Assert.Equal(0, dataSet.GetValue(-1));
             Assert.Equal(1, dataSet.GetValue(7));
         }
+
+        [Fact]
+        public void StartAndFractionalStepGiveOneArgumentAValue()
+        {
+            // Ten steps of 0.1 add up to less than 1, which once gave an eleventh argument.
+            var dataSet = new DiscretePlotDataSet(0, 0.1, new double[] { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9 }, InterpolationType.Linear);
+            Assert.Equal(5, dataSet.GetValue(0.5), 10);
+            Assert.Equal(9, dataSet.GetValue(0.95));
+        }
+
+        [Fact]
+        public void SplineFollowsStraightDataUpToTheLastPoint()
+        {
+            var dataSet = new DiscretePlotDataSet(new double[] { 0, 1, 2, 3 }, new double[] { 0, 2, 4, 6 }, InterpolationType.Spline);
+            Assert.Equal(5, dataSet.GetValue(2.5), 10);
+        }
     }
 
     public class ContinousPlotDataSetTests

@@ -20,14 +20,14 @@ namespace OnlinePlots.Plots.DataSets {
 
         private Interval lastUsedArgumentInterval = new Interval(0, 0);
 
-        private double lastFoundMinValue = Double.NegativeInfinity;
+        private double lastFoundMinValue = Double.PositiveInfinity;
         private double lastFoundMinValueArgument = Double.NaN;
-        private double lastFoundMaxValue = Double.PositiveInfinity;
+        private double lastFoundMaxValue = Double.NegativeInfinity;
         private double lastFoundMaxValueArgument = Double.NaN;
 
-        private double lastFoundMinFiniteValue = Double.MinValue;
+        private double lastFoundMinFiniteValue = Double.MaxValue;
         private double lastFoundMinFiniteValueArgument = Double.NaN;
-        private double lastFoundMaxFiniteValue = Double.MaxValue;
+        private double lastFoundMaxFiniteValue = Double.MinValue;
         private double lastFoundMaxFiniteValueArgument = Double.NaN;
 
         private void FindExtremaValues(double minArgument, double maxArgument) {
@@ -41,7 +41,7 @@ namespace OnlinePlots.Plots.DataSets {
                 intersection.ContainsValue(lastFoundMinFiniteValueArgument) &&
                 intersection.ContainsValue(lastFoundMaxFiniteValueArgument)) {
 
-                Interval[] freeIntervals = lastUsedArgumentInterval.Minus(intersection);
+                Interval[] freeIntervals = newInterval.Minus(intersection);
 
                 foreach (Interval interval in freeIntervals) {
 
@@ -51,7 +51,7 @@ namespace OnlinePlots.Plots.DataSets {
                     );
                     double localStepLength = interval.Length / localStepsCount;
 
-                    for (double x = interval.MinValue; x <= interval.MaxValue; x += localStepLength) {
+                    for (double x = interval.MinValue; x <= interval.MaxValue && localStepLength > 0; x += localStepLength) {
                         double y = GetValue(x);
                         if (!Double.IsNaN(y)) {
                             if (y < lastFoundMinValue) {
@@ -77,9 +77,15 @@ namespace OnlinePlots.Plots.DataSets {
 
             } else {
 
+                lastFoundMinValue = Double.PositiveInfinity;
+                lastFoundMaxValue = Double.NegativeInfinity;
+                lastFoundMinFiniteValue = Double.MaxValue;
+                lastFoundMaxFiniteValue = Double.MinValue;
+                lastFoundMinValueArgument = lastFoundMaxValueArgument = lastFoundMinFiniteValueArgument = lastFoundMaxFiniteValueArgument = Double.NaN;
+
                 double localStepLength = newInterval.Length / stepsCount;
 
-                for (double x = newInterval.MinValue; x <= newInterval.MaxValue; x += localStepLength) {
+                for (double x = newInterval.MinValue; x <= newInterval.MaxValue && localStepLength > 0; x += localStepLength) {
                     double y = GetValue(x);
                     if (!Double.IsNaN(y)) {
                         if (y < lastFoundMinValue) {

@@ -97,10 +97,9 @@ namespace OnlinePlots.Plots.DataSets
             this(new List<double>(), functionValues, interpolationType)
         {
             // Добавляем аргументы
-            double argumentEndCounter = argumentStartValue + argumentStep * this.functionValues.Count;
-            for (double argumentCounter = argumentStartValue; argumentCounter < argumentEndCounter; argumentCounter += argumentStep)
+            for (int argumentCounter = 0; argumentCounter < this.functionValues.Count; argumentCounter++)
             {
-                this.argumentValues.Add(argumentCounter);
+                this.argumentValues.Add(argumentStartValue + argumentStep * argumentCounter);
             }
         }
 
@@ -174,7 +173,7 @@ namespace OnlinePlots.Plots.DataSets
                 }
                 else
                 {
-                    double payLoad = this.functionValues[pos - 1] - (this.functionValues[pos] - this.functionValues[pos - 1]) * (this.argumentValues[pos] - this.argumentValues[pos - 1]);
+                    double payLoad = this.functionValues[pos - 1] - (this.functionValues[pos] - this.functionValues[pos - 1]);
                     d0 = this.functionValues[pos] - payLoad;
                 }
                 double d1 = 0;
@@ -184,7 +183,7 @@ namespace OnlinePlots.Plots.DataSets
                 }
                 else
                 {
-                    d1 = this.functionValues[pos] - this.functionValues[pos - 1];
+                    d1 = 2 * (this.functionValues[pos] - this.functionValues[pos - 1]);
                 }
 
                 double fi = this.functionValues[pos - 1];
