@@ -263,7 +263,9 @@ namespace OnlinePlots.Diagrams
             // Ratios are pixels per logical unit. A 420-pixel-wide canvas with margins of 10 and
             // 10 and a frame of 0..10 leaves 400 usable pixels, giving a ratio of 40. Math.Max
             // keeps the pixel span at least 1 when the margins exceed the canvas, so the ratio
-            // stays positive.
+            // stays positive. Before the template is applied there is no canvas yet; arranging
+            // computes the ratios then.
+            if (root == null) return;
             framesHorizontalRatio = Math.Max(1, root.ActualWidth - (RightMargin + LeftMargin)) / this.LogicalFrameWidth;
             framesVerticalRatio = Math.Max(1, root.ActualHeight - (TopMargin + BottomMargin)) / this.LogicalFrameHeight;
         }

@@ -116,10 +116,7 @@ namespace OnlinePlots.Diagrams
 
         public bool Remove(T item)
         {
-            // Unbind runs before the lookup, so an item that is not in the collection is still
-            // unbound and the call returns false.
-            item.Unbind();
-
+            // Only an item that was in the collection is unbound.
             if (items.Remove(item))
             {
                 item.Unbind();

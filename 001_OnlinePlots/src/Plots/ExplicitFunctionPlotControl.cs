@@ -301,7 +301,7 @@ namespace OnlinePlots.Plots {
 						Point point1 = FromLogicalToPhysical(LogicalFrameXMin, i);
 						Point point2 = FromLogicalToPhysical(LogicalFrameXMax, i);
 
-						if (i == 0 /* the basic grid line falls on the horizontal axis */) {
+						if (Math.Abs(i) < horizontalGridStepLength / 2 /* the basic grid line falls on the horizontal axis */) {
 							HorizontalGrid.AddAxisLine(point1, point2, VerticalScale.GetScaledValue(0));
 						} else {
 							HorizontalGrid.AddBasicLine(point1, point2, VerticalScale.GetScaledValue(i));
@@ -404,7 +404,7 @@ namespace OnlinePlots.Plots {
 					double upMostVerticalGridBasic = Math.Ceiling(logicalFrameXMin / verticalGridStepLength) * verticalGridStepLength;
 					for (double i = upMostVerticalGridBasic; i <= logicalFrameXMax; i += verticalGridStepLength) {
 						// Differ the vertical grid axis if it falls on the vertical axis
-						if (i == 0) {
+						if (Math.Abs(i) < verticalGridStepLength / 2) {
 							VerticalGrid.AddAxisLine(
 								FromLogicalToPhysical(0, logicalFrameYMin),
 								FromLogicalToPhysical(0, logicalFrameYMax),
@@ -707,6 +707,7 @@ namespace OnlinePlots.Plots {
 			// DataSet to Y-points conversion
 			List<List<double>> yPoints = new List<List<double>>();
 			List<double> xPoints = new List<double>();
+			ExplicitFunctionPlotItem fittedItem = Items.FirstOrDefault(item => item.Visible && item.PlotLine.Visible);
 			{
 				// X_POINTS:
 				// The logical frame is sampled horizontally at every second physical pixel
@@ -722,19 +723,19 @@ namespace OnlinePlots.Plots {
 						double yScaled = dataSet.DataSet.GetValue(xScaled);
 						double yUnscaled = verticalScale.GetUnscaledValue(yScaled);
 
-						if (FitLogicalFrameHeight && Items.IndexOf(dataSet) == 0 && xPhysical == logicalFrameXMin) {
+						if (FitLogicalFrameHeight && dataSet == fittedItem && xPhysical == logicalFrameXMin) {
 							LogicalFrameYMin = yUnscaled - Math.Abs(yUnscaled * 0.05);
 							LogicalFrameYMax = yUnscaled + Math.Abs(yUnscaled * 0.05);
 						}
 						if (yUnscaled > LogicalFrameYMax) {
-							if (FitLogicalFrameHeight) {
+							if (FitLogicalFrameHeight && dataSet == fittedItem) {
 								LogicalFrameYMax = yUnscaled + Math.Abs(yUnscaled * 0.05);
 							} else {
 								yUnscaled = logicalFrameYMax;
 							}
 						}
 						if (yUnscaled < logicalFrameYMin) {
-							if (FitLogicalFrameHeight) {
+							if (FitLogicalFrameHeight && dataSet == fittedItem) {
 								LogicalFrameYMin = yUnscaled - Math.Abs(yUnscaled * 0.05);
 							} else {
 								yUnscaled = logicalFrameYMin;
@@ -774,7 +775,7 @@ namespace OnlinePlots.Plots {
 								} else {
 									if (yPoints[Items.IndexOf(dataSet)][i] < logicalFrameYMax && yPoints[Items.IndexOf(dataSet)][i] > logicalFrameYMin) {
 										polyLine = new List<Point>();
-										if (i > 0) {
+										if (i > 0 && !double.IsInfinity(yPoints[Items.IndexOf(dataSet)][i - 1]) && !double.IsNaN(yPoints[Items.IndexOf(dataSet)][i - 1])) {
 											polyLine.Add(FromLogicalToPhysical(xPoints[i - 1], yPoints[Items.IndexOf(dataSet)][i - 1]));
 										}
 										polyLine.Add(FromLogicalToPhysical(xPoints[i], yPoints[Items.IndexOf(dataSet)][i]));

@@ -71,9 +71,9 @@ namespace OnlinePlots.Plots.Elements
         }
 
         /// <summary>
-        /// Rotates every current label: true sets a 90-degree angle, creating a RotateTransform
-        /// when the label has none and replacing any other kind of transform; false only zeroes the
-        /// angle of an existing RotateTransform and leaves other transforms alone.
+        /// Rotates every current label: true sets the -90-degree angle that AddLabel gives, creating
+        /// a RotateTransform when the label has none and replacing any other kind of transform; false
+        /// only zeroes the angle of an existing RotateTransform and leaves other transforms alone.
         /// </summary>
         protected static void OnVerticalPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
@@ -87,8 +87,8 @@ namespace OnlinePlots.Plots.Elements
                     var rotate = t.RenderTransform as RotateTransform;
                     if ((bool)e.NewValue)
                     {
-                        if (rotate == null) t.RenderTransform = new RotateTransform() { Angle = 90 };
-                        else rotate.Angle = 90;
+                        if (rotate == null) t.RenderTransform = new RotateTransform() { Angle = -90 };
+                        else rotate.Angle = -90;
                     }
                     else
                     {
@@ -155,7 +155,7 @@ namespace OnlinePlots.Plots.Elements
         }
 
         public static readonly DependencyProperty ForegroundProperty =
-            DependencyProperty.Register("Brush",
+            DependencyProperty.Register("Foreground",
                                         typeof(Brush),
                                         typeof(LabelStripElement),
                       new PropertyMetadata(new SolidColorBrush(Colors.Blue), OnForegroundPropertyChanged));

@@ -60,7 +60,7 @@ namespace OnlinePlots.Plots.Elements {
                 "ZOrder",
                 typeof(int),
                 typeof(PlotLineElement),
-                new PropertyMetadata(500)
+                new PropertyMetadata(500, OnZOrderPropertyChanged)
             );
 
         public new int ZOrder
@@ -99,26 +99,26 @@ namespace OnlinePlots.Plots.Elements {
             Polyline newPolyline = new Polyline();
             newPolyline.SetBinding(
                 Polyline.StrokeProperty,
-                new Binding {
-                    Source = Brush
+                new Binding("Brush") {
+                    Source = this
                 }
             );
             newPolyline.SetBinding(
                 Polyline.StrokeThicknessProperty,
-                new Binding {
-                    Source = Thickness
+                new Binding("Thickness") {
+                    Source = this
                 }
             );
             newPolyline.SetBinding(
                 Polyline.OpacityProperty,
-                new Binding {
-                    Source = Opacity
+                new Binding("Opacity") {
+                    Source = this
                 }
             );
             newPolyline.SetBinding(
                 Canvas.ZIndexProperty,
-                new Binding {
-                    Source = ZOrder
+                new Binding("ZOrder") {
+                    Source = this
                 }
             );
             points.ForEach((Point point) => {
