@@ -94,6 +94,7 @@ namespace OnlinePlotsService
 		private void ApplyFunction()
 		{
 			FunctionItem function = (FunctionItem)dgFunctions.SelectedItem;
+			if (function == null) return;
 			try { function.Function = tbFunction.Text; }
 			catch (Exception ex)
 			{
@@ -198,6 +199,7 @@ namespace OnlinePlotsService
 								this.Dispatcher.BeginInvoke(
 									() => HtmlPage.Window.Navigate(new Uri(string.Format("{0}?file={1}", App.SAVE_PLOTS_SCRIPT, filename))));
 							}
+							else throw new Exception();
 						}
 					}
 				}
@@ -238,11 +240,24 @@ namespace OnlinePlotsService
 			dialog.FilterIndex = 1;
 			if (dialog.ShowDialog() ?? false == true)
 			{
+				var serializer = new XmlSerializer(_functions.GetType());
+				ObservableCollection<FunctionItem> functions;
+				try
+				{
+					using (var stream = dialog.File.OpenRead())
+					{
+						functions = (ObservableCollection<FunctionItem>)serializer.Deserialize(stream);
+					}
+				}
+				catch (InvalidOperationException)
+				{
+					HtmlPage.Window.Alert("The file is not a plot file.");
+					return;
+				}
 				dgFunctions.SelectedIndex = -1;
 				dgFunctions.ItemsSource = null;
 				this.explicitFunctionPlotControl.Items.Clear();
-				var serializer = new XmlSerializer(_functions.GetType());
-				_functions = (ObservableCollection<FunctionItem>)serializer.Deserialize(dialog.File.OpenRead());
+				_functions = functions;
 				foreach (var item in _functions)
 				{
 					item.VisibilityChanged += this.function_VisibilityChanged;
@@ -250,6 +265,8 @@ namespace OnlinePlotsService
 					this.explicitFunctionPlotControl.Items.Add(item.PlotItem);
 				}
 				dgFunctions.ItemsSource = _functions;
+				bAdd.IsEnabled = _functions.Count < 10;
+				bSave.IsEnabled = _functions.Count > 0;
 				this.explicitFunctionPlotControl.Redraw();
 			}
 		}
