@@ -635,12 +635,12 @@ namespace OnlinePlots.Plots {
 				} catch (InvalidOperationException) {
 				}
 
-				int upperBoundGridBulge = 1;
+				int largestLabelSize = 1;
 				foreach (TextBlock label in YLabels) {
-					upperBoundGridBulge = Math.Max((int)label.ActualHeight, upperBoundGridBulge);
+					largestLabelSize = Math.Max((int)label.ActualHeight, largestLabelSize);
 				}
 				int gridStepLength = (int)Math.Abs(VerticalGridLines[0].Y1 - VerticalGridLines[1].Y1);
-				int physicalStep = Math.Max(1, (int)Math.Ceiling((double)(upperBoundGridBulge + 5) / (double)gridStepLength));
+				int physicalStep = Math.Max(1, (int)Math.Ceiling((double)(largestLabelSize + 5) / (double)gridStepLength));
 
 				if (origoIndex == -1) {
 					for (int i = 0; i < YLabels.Count; ++i) {
@@ -673,12 +673,12 @@ namespace OnlinePlots.Plots {
 				} catch (InvalidOperationException) {
 				}
 
-				int upperBoundGridBulge = 1;
+				int largestLabelSize = 1;
 				foreach (TextBlock label in XLabels) {
-					upperBoundGridBulge = Math.Max((int)label.ActualWidth, upperBoundGridBulge);
+					largestLabelSize = Math.Max((int)label.ActualWidth, largestLabelSize);
 				}
 				int gridStepLength = (int)Math.Abs(HorizontalGridLines[0].X1 - HorizontalGridLines[1].X1);
-				int physicalStep = Math.Max(1, (int)Math.Ceiling((double)(upperBoundGridBulge + 5) / (double)gridStepLength));
+				int physicalStep = Math.Max(1, (int)Math.Ceiling((double)(largestLabelSize + 5) / (double)gridStepLength));
 
 				if (origoIndex == -1) {
 					for (int i = 0; i < XLabels.Count; ++i) {
@@ -697,8 +697,8 @@ namespace OnlinePlots.Plots {
 			// intersections (i.e. vs. (0, 0) strips)
 			if (YLabels.Count > 0 && HorizontalLabelStrip.Position == HorizontalLabelStripPosition.AxisGridLine && VerticalLabelStrip.Position == VerticalLabelStripPosition.AxisGridLine && null != HorizontalGrid.AxisLine && null != VerticalGrid.AxisLine) {
 				// Remove the intersection strip to prevent the colour bulge
-				TextBlock interSectionY = YLabels.First(tb => (double)tb.Tag == 0);
-				interSectionY.Visibility = Visibility.Collapsed;
+				TextBlock intersectionLabel = YLabels.First(tb => (double)tb.Tag == 0);
+				intersectionLabel.Visibility = Visibility.Collapsed;
 			}
 
 			/////////////////////////////
@@ -712,30 +712,30 @@ namespace OnlinePlots.Plots {
 				// X_POINTS:
 				// The logical frame is sampled horizontally at every second physical pixel
 				// (at least two samples are taken)
-				foreach (var dataSet in Items) {
+				foreach (var plotItem in Items) {
 					List<double> dataSetYPoints = new List<double>();
-					for (double xPhysical = logicalFrameXMin; xPhysical < logicalFrameXMax; xPhysical += LogicalFrameWidth / Math.Max(root.ActualWidth / 2, 2)) {
-						double xScaled = horizontalScale.GetScaledValue(xPhysical);
+					for (double xLogical = logicalFrameXMin; xLogical < logicalFrameXMax; xLogical += LogicalFrameWidth / Math.Max(root.ActualWidth / 2, 2)) {
+						double xScaled = horizontalScale.GetScaledValue(xLogical);
 
 						// Y_POINTS:
 						// Y points (scaled) = f(X points (SCALED))
 						// y points (logical coordinates) = Y_basic_set(X points (scaled))
-						double yScaled = dataSet.DataSet.GetValue(xScaled);
+						double yScaled = plotItem.DataSet.GetValue(xScaled);
 						double yUnscaled = verticalScale.GetUnscaledValue(yScaled);
 
-						if (FitLogicalFrameHeight && dataSet == fittedItem && xPhysical == logicalFrameXMin) {
+						if (FitLogicalFrameHeight && plotItem == fittedItem && xLogical == logicalFrameXMin) {
 							LogicalFrameYMin = yUnscaled - Math.Abs(yUnscaled * 0.05);
 							LogicalFrameYMax = yUnscaled + Math.Abs(yUnscaled * 0.05);
 						}
 						if (yUnscaled > LogicalFrameYMax) {
-							if (FitLogicalFrameHeight && dataSet == fittedItem) {
+							if (FitLogicalFrameHeight && plotItem == fittedItem) {
 								LogicalFrameYMax = yUnscaled + Math.Abs(yUnscaled * 0.05);
 							} else {
 								yUnscaled = logicalFrameYMax;
 							}
 						}
 						if (yUnscaled < logicalFrameYMin) {
-							if (FitLogicalFrameHeight && dataSet == fittedItem) {
+							if (FitLogicalFrameHeight && plotItem == fittedItem) {
 								LogicalFrameYMin = yUnscaled - Math.Abs(yUnscaled * 0.05);
 							} else {
 								yUnscaled = logicalFrameYMin;
@@ -744,8 +744,8 @@ namespace OnlinePlots.Plots {
 
 						dataSetYPoints.Add(yUnscaled);
 
-						if (Items.IndexOf(dataSet) == 0) {
-							xPoints.Add(xPhysical);
+						if (Items.IndexOf(plotItem) == 0) {
+							xPoints.Add(xLogical);
 						}
 					}
 
@@ -755,37 +755,37 @@ namespace OnlinePlots.Plots {
 
 			// Y-points to logical points to physical points to polyline
 			{
-				foreach (var dataSet in Items) {
-					if (dataSet.Visible && dataSet.PlotLine.Visible) {
+				foreach (var plotItem in Items) {
+					if (plotItem.Visible && plotItem.PlotLine.Visible) {
 						List<Point> polyLine = new List<Point>();
 
 						bool isInInterval = true;
 						for (int i = 0; i < xPoints.Count; ++i) {
 							// Do not allow Infinity and NaN values on the graph
 							if (!double.IsInfinity(xPoints[i]) && !double.IsNaN(xPoints[i])
-								&& !double.IsInfinity(yPoints[Items.IndexOf(dataSet)][i])
-								&& !double.IsNaN(yPoints[Items.IndexOf(dataSet)][i])) {
+								&& !double.IsInfinity(yPoints[Items.IndexOf(plotItem)][i])
+								&& !double.IsNaN(yPoints[Items.IndexOf(plotItem)][i])) {
 
 								if (isInInterval) {
-									polyLine.Add(FromLogicalToPhysical(xPoints[i], yPoints[Items.IndexOf(dataSet)][i]));
-									if (yPoints[Items.IndexOf(dataSet)][i] >= logicalFrameYMax || yPoints[Items.IndexOf(dataSet)][i] <= logicalFrameYMin) {
-										dataSet.PlotLine.AddPolyline(polyLine);
+									polyLine.Add(FromLogicalToPhysical(xPoints[i], yPoints[Items.IndexOf(plotItem)][i]));
+									if (yPoints[Items.IndexOf(plotItem)][i] >= logicalFrameYMax || yPoints[Items.IndexOf(plotItem)][i] <= logicalFrameYMin) {
+										plotItem.PlotLine.AddPolyline(polyLine);
 										isInInterval = false;
 									}
 								} else {
-									if (yPoints[Items.IndexOf(dataSet)][i] < logicalFrameYMax && yPoints[Items.IndexOf(dataSet)][i] > logicalFrameYMin) {
+									if (yPoints[Items.IndexOf(plotItem)][i] < logicalFrameYMax && yPoints[Items.IndexOf(plotItem)][i] > logicalFrameYMin) {
 										polyLine = new List<Point>();
-										if (i > 0 && !double.IsInfinity(yPoints[Items.IndexOf(dataSet)][i - 1]) && !double.IsNaN(yPoints[Items.IndexOf(dataSet)][i - 1])) {
-											polyLine.Add(FromLogicalToPhysical(xPoints[i - 1], yPoints[Items.IndexOf(dataSet)][i - 1]));
+										if (i > 0 && !double.IsInfinity(yPoints[Items.IndexOf(plotItem)][i - 1]) && !double.IsNaN(yPoints[Items.IndexOf(plotItem)][i - 1])) {
+											polyLine.Add(FromLogicalToPhysical(xPoints[i - 1], yPoints[Items.IndexOf(plotItem)][i - 1]));
 										}
-										polyLine.Add(FromLogicalToPhysical(xPoints[i], yPoints[Items.IndexOf(dataSet)][i]));
+										polyLine.Add(FromLogicalToPhysical(xPoints[i], yPoints[Items.IndexOf(plotItem)][i]));
 										isInInterval = true;
 									}
 								}
 							}
 						}
 
-						dataSet.PlotLine.AddPolyline(polyLine);
+						plotItem.PlotLine.AddPolyline(polyLine);
 					}
 				}
 			}

@@ -173,8 +173,8 @@ namespace OnlinePlots.Plots.DataSets
                 }
                 else
                 {
-                    double payLoad = this.functionValues[pos - 1] - (this.functionValues[pos] - this.functionValues[pos - 1]);
-                    d0 = this.functionValues[pos] - payLoad;
+                    double mirroredValue = this.functionValues[pos - 1] - (this.functionValues[pos] - this.functionValues[pos - 1]);
+                    d0 = this.functionValues[pos] - mirroredValue;
                 }
                 double d1 = 0;
                 if (pos < this.argumentValues.Count - 1)

@@ -197,30 +197,30 @@ namespace OnlinePlots.Plots.Elements
         /// </summary>
         internal void AddLabel(Point position, double value, string text)
         {
-            var x = new TextBlock { Text = text, Tag = value };
-            Canvas.SetLeft(x, position.X);
-            Canvas.SetTop(x, position.Y);
+            var label = new TextBlock { Text = text, Tag = value };
+            Canvas.SetLeft(label, position.X);
+            Canvas.SetTop(label, position.Y);
 
-            x.SetBinding(FrameworkElement.MarginProperty, new Binding { Source = Margin });
+            label.SetBinding(FrameworkElement.MarginProperty, new Binding { Source = Margin });
 
-            x.SetBinding(TextBlock.TextAlignmentProperty, new Binding { Source = Alignment });
+            label.SetBinding(TextBlock.TextAlignmentProperty, new Binding { Source = Alignment });
 
-            x.SetBinding(TextBlock.FontFamilyProperty, new Binding { Source = Font });
+            label.SetBinding(TextBlock.FontFamilyProperty, new Binding { Source = Font });
 
-            x.SetBinding(TextBlock.FontSizeProperty, new Binding { Source = Size });
+            label.SetBinding(TextBlock.FontSizeProperty, new Binding { Source = Size });
 
-            x.SetBinding(TextBlock.ForegroundProperty, new Binding { Source = Foreground });
+            label.SetBinding(TextBlock.ForegroundProperty, new Binding { Source = Foreground });
 
-            x.SetBinding(UIElement.OpacityProperty, new Binding { Source = Opacity });
+            label.SetBinding(UIElement.OpacityProperty, new Binding { Source = Opacity });
 
-            x.SetBinding(Canvas.ZIndexProperty, new Binding { Source = ZOrder });
+            label.SetBinding(Canvas.ZIndexProperty, new Binding { Source = ZOrder });
 
             // Labels created while Vertical is true turn by -90 degrees about their top-left
             // corner, which is the default render transform origin.
-            if (Vertical == true) x.RenderTransform = new RotateTransform() { Angle = -90 };
+            if (Vertical == true) label.RenderTransform = new RotateTransform() { Angle = -90 };
 
             // shapes is inherited from DiagramElement, and Labels reads the same collection back.
-            shapes.Add(x);
+            shapes.Add(label);
         }
 
         /// <summary>
