@@ -238,7 +238,7 @@ namespace OnlinePlotsService
 			var dialog = new System.Windows.Controls.OpenFileDialog();
 			dialog.Filter = "Plot Files (.xplt)|*.xplt|All Files (*.*)|*.*";
 			dialog.FilterIndex = 1;
-			if (dialog.ShowDialog() ?? false == true)
+			if (dialog.ShowDialog() == true)
 			{
 				var serializer = new XmlSerializer(_functions.GetType());
 				ObservableCollection<FunctionItem> functions;
@@ -390,7 +390,7 @@ namespace OnlinePlotsService
                 LayoutRoot.RowDefinitions[1].MaxHeight = LayoutRoot.RowDefinitions[1].Height.Value;
                 LayoutRoot.ColumnDefinitions[1].MaxWidth = LayoutRoot.ColumnDefinitions[1].Width.Value;
                 this.cHelp.MinWidth = 35;
-                cHelp.MaxWidth = (pHelp.Visibility == Visibility.Collapsed) ? cHelp.MinWidth : cHelp.MaxWidth = cHelp.Width.Value;
+                cHelp.MaxWidth = (pHelp.Visibility == Visibility.Collapsed) ? cHelp.MinWidth : cHelp.Width.Value;
                 bFullScreen.ContentTemplate = (DataTemplate)Resources["FullscreenButtonTemplate"];
             }
         }

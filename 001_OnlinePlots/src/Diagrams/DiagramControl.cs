@@ -363,7 +363,7 @@ namespace OnlinePlots.Diagrams
         {
             // This is the exact inverse of FromLogicalToPhysical using the same cached ratios; in
             // the example there, pixel (210, 290) returns (5, 0).
-            var logicalX = (physicalX - LeftMargin) / framesHorizontalRatio + logicalFrameXMin; ;
+            var logicalX = (physicalX - LeftMargin) / framesHorizontalRatio + logicalFrameXMin;
             var logicalY = logicalFrameYMin + (root.ActualHeight - physicalY - BottomMargin) / framesVerticalRatio;
 
             return new Point(logicalX, logicalY);

@@ -67,8 +67,7 @@ namespace OnlinePlots.Diagrams
 
                 items[index] = value;
 
-                item = items[index];
-                item.BindToDiagramElement(parentElement);
+                value.BindToDiagramElement(parentElement);
             }
         }
 

@@ -640,7 +640,7 @@ namespace OnlinePlots.Plots {
 					largestLabelSize = Math.Max((int)label.ActualHeight, largestLabelSize);
 				}
 				int gridStepLength = (int)Math.Abs(VerticalGridLines[0].Y1 - VerticalGridLines[1].Y1);
-				int physicalStep = Math.Max(1, (int)Math.Ceiling((double)(largestLabelSize + 5) / (double)gridStepLength));
+				int physicalStep = Math.Max(1, (int)Math.Ceiling((double)(largestLabelSize + 5) / gridStepLength));
 
 				if (origoIndex == -1) {
 					for (int i = 0; i < YLabels.Count; ++i) {
@@ -678,7 +678,7 @@ namespace OnlinePlots.Plots {
 					largestLabelSize = Math.Max((int)label.ActualWidth, largestLabelSize);
 				}
 				int gridStepLength = (int)Math.Abs(HorizontalGridLines[0].X1 - HorizontalGridLines[1].X1);
-				int physicalStep = Math.Max(1, (int)Math.Ceiling((double)(largestLabelSize + 5) / (double)gridStepLength));
+				int physicalStep = Math.Max(1, (int)Math.Ceiling((double)(largestLabelSize + 5) / gridStepLength));
 
 				if (origoIndex == -1) {
 					for (int i = 0; i < XLabels.Count; ++i) {

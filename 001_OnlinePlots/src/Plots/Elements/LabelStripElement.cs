@@ -217,7 +217,7 @@ namespace OnlinePlots.Plots.Elements
 
             // Labels created while Vertical is true turn by -90 degrees about their top-left
             // corner, which is the default render transform origin.
-            if (Vertical == true) label.RenderTransform = new RotateTransform() { Angle = -90 };
+            if (Vertical) label.RenderTransform = new RotateTransform() { Angle = -90 };
 
             // shapes is inherited from DiagramElement, and Labels reads the same collection back.
             shapes.Add(label);
