@@ -401,8 +401,8 @@ namespace OnlinePlots.Plots {
 					}
 
 					// Basic lines
-					double upMostVerticalGridBasic = Math.Ceiling(logicalFrameXMin / verticalGridStepLength) * verticalGridStepLength;
-					for (double i = upMostVerticalGridBasic; i <= logicalFrameXMax; i += verticalGridStepLength) {
+					double leftmostVerticalGridBasic = Math.Ceiling(logicalFrameXMin / verticalGridStepLength) * verticalGridStepLength;
+					for (double i = leftmostVerticalGridBasic; i <= logicalFrameXMax; i += verticalGridStepLength) {
 						// Differ the vertical grid axis if it falls on the vertical axis
 						if (Math.Abs(i) < verticalGridStepLength / 2) {
 							VerticalGrid.AddAxisLine(
